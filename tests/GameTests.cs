@@ -152,14 +152,14 @@ public class GameTests
     {
         Play();
         Stack(1);
-        bool[] Shown(SpawnOnTap s) => s.lastPlaced.GetComponent<Faces>().happyShockedAngry.Select(f => f.activeSelf).ToArray();
-        Assert.Equal(new[] { true, false, false }, Shown(spawn));
+        bool[] Shown() => spawn.lastPlaced.GetComponent<Faces>().happyShockedAngry.Select(f => f.activeSelf).ToArray();
+        Assert.Equal(new[] { true, false, false }, Shown());
         Tap(Scene.Side);
         Wait(0.2f);
-        Assert.Equal(new[] { false, true, false }, Shown(spawn));
+        Assert.Equal(new[] { false, true, false }, Shown());
         Assert.True(Until(() => spawn.dead, 2.5f));
         Wait(0.1f);
-        Assert.Equal(new[] { false, false, true }, Shown(spawn));
+        Assert.Equal(new[] { false, false, true }, Shown());
     }
 
     [Fact]

@@ -39,13 +39,11 @@ namespace UnityEngine
     {
         const float gravity = 9.81f, skin = 1e-3f;
 
-        static List<Collider> Colliders() => Engine.Live().SelectMany(g => g.components.OfType<Collider>()).ToList();
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
             hitInfo = default;
             float nearest = float.MaxValue;
-            foreach (var c in Colliders())
+            foreach (var c in Engine.All<Collider>())
             {
                 Vector3 o = ray.origin, d = ray.direction, p = c.transform.position, e = c.bounds.extents;
                 float enter = float.MinValue, exit = float.MaxValue;
@@ -79,8 +77,8 @@ namespace UnityEngine
         // that collider goes.
         internal static void Step()
         {
-            var colliders = Colliders();
-            foreach (var b in Engine.Live().SelectMany(g => g.components.OfType<Rigidbody>()).Where(b => !b.isKinematic).ToList())
+            var colliders = Engine.All<Collider>();
+            foreach (var b in Engine.All<Rigidbody>().Where(b => !b.isKinematic))
             {
                 var own = b.GetComponent<Collider>();
                 var pos = b.transform.position;

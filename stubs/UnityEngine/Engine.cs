@@ -55,7 +55,7 @@ namespace UnityEngine
             Each(b => !b.awoken, b => b.Awaken());
             Each(b => !b.started, b => { b.started = true; b.Send("Start"); });
             Each(b => b.enabled, b => b.Send("Update"));
-            foreach (var a in Live().SelectMany(g => g.components.OfType<Animator>()).ToList())
+            foreach (var a in All<Animator>())
             {
                 a.Step();
             }
@@ -87,9 +87,11 @@ namespace UnityEngine
 
         internal static List<GameObject> Live() => objects.Where(g => g.Live).ToList();
 
+        internal static List<T> All<T>() => Live().SelectMany(g => g.components.OfType<T>()).ToList();
+
         static void Each(Func<MonoBehaviour, bool> when, Action<MonoBehaviour> act)
         {
-            foreach (var b in Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+            foreach (var b in All<MonoBehaviour>())
             {
                 if (b && b.gameObject.Live && when(b))
                 {
