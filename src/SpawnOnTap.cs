@@ -90,6 +90,7 @@ public class SpawnOnTap : MonoBehaviour
        lastPlaced = newObj.transform;
 
        iceBlocks--;
+       PlayerPrefs.SetInt("IceCubes", iceBlocks);
        spawnIce = false;
        iceText.text = "" + iceBlocks;
 

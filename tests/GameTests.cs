@@ -179,6 +179,8 @@ public class GameTests
         Assert.Equal("x 2", score.coinText[0].text);
         Assert.All(bodies, b => Assert.All(b.GetComponent<Faces>().happyShockedAngry, f => Assert.False(f)));
         Assert.All(spawn.lastPlaced.GetComponent<Faces>().happyShockedAngry, f => Assert.True(f));
+        Load();
+        Assert.Equal("4", spawn.iceText.text);
     }
 
     [Fact]
