@@ -10,17 +10,17 @@ public class CamAnim : MonoBehaviour
 
     public SpawnOnTap sOT;
     public Animator anim;
-    public Shop ship;
+    public Shop shop;
     /// <summary>
     /// True while the ad offer is shown. While it is set, tapping Shop only closes the offer and
     /// does not open or close the shop.
     /// </summary>
-    public bool adding;
+    public bool showingAdOffer;
     public GUISkin skin;
     // Use this for initialization
     void Start()
     {
-        ship = FindObjectOfType<Shop>();
+        shop = FindObjectOfType<Shop>();
     }
 
     // Update is called once per frame
@@ -42,16 +42,16 @@ public class CamAnim : MonoBehaviour
                 {
                     // Shop tap has three outcomes: open the shop, put back the item being viewed,
                     // or close the ad offer.
-                    if (!ship.viewing && !adding)
+                    if (!shop.viewing && !showingAdOffer)
                     {
                         anim.SetTrigger("Shop");
                     }
-                    else if (ship.viewing && !adding)
+                    else if (shop.viewing && !showingAdOffer)
                     {
-                        StartCoroutine(ship.MoveObjToStop());
-                        ship.viewing = false;
+                        StartCoroutine(shop.MoveObjToStop());
+                        shop.viewing = false;
                     }
-                    else if (adding)
+                    else if (showingAdOffer)
                     {
                         FindObjectOfType<Shop>().shopInfoBack.SetActive(false);
 
@@ -60,13 +60,13 @@ public class CamAnim : MonoBehaviour
                             g.SetActive(true);
                         }
 
-                        adding = false;
+                        showingAdOffer = false;
                     }
 
                 }
-                else if(hit.collider.tag == "Advert" && !adding)
+                else if(hit.collider.tag == "Advert" && !showingAdOffer)
                 {
-                    adding = true;
+                    showingAdOffer = true;
                     FindObjectOfType<Shop>().shopInfoBack.SetActive(true);
                     foreach (GameObject g in FindObjectOfType<Shop>().shopTexts)
                     {
@@ -79,9 +79,9 @@ public class CamAnim : MonoBehaviour
                 {
                     QuitGame();
                 }
-                else if (hit.collider.GetComponent<ShopItems>() && !ship.viewing)
+                else if (hit.collider.GetComponent<ShopItems>() && !shop.viewing)
                 {
-                    ship.ShowInfo(hit.collider.GetComponent<ShopItems>().number);
+                    shop.ShowInfo(hit.collider.GetComponent<ShopItems>().number);
                 }
 
             }
@@ -103,7 +103,7 @@ public class CamAnim : MonoBehaviour
     void OnGUI()
     {
         GUI.skin = skin;
-        if (adding)
+        if (showingAdOffer)
         {
             // Font scales with screen width, e.g. 1080 px wide gives 108.
             skin.label.fontSize = Screen.width / 10;
