@@ -159,7 +159,7 @@ public class CamAnim : MonoBehaviour
                 Destroy(g);
             }
         }
-        sOT.bottomObj.position = sOT.bottomBoi;
+        sOT.bottomObj.position = sOT.bottomStartPos;
         sOT.transform.position = sOT.bottomObj.localPosition + new Vector3(0, 1.595f, 0.6760001f);
         sOT.GetComponent<Animator>().SetBool("Dead", false);
         sOT.dead = false;

@@ -25,7 +25,7 @@ public class SpawnOnTap : MonoBehaviour
 
  public GameObject otherCam;
  public Transform bottomObj;
- public Vector3 bottomBoi;
+ public Vector3 bottomStartPos;
 
  public int adNum;
 
@@ -46,7 +46,7 @@ public class SpawnOnTap : MonoBehaviour
 
   iceText.text = "" + iceBlocks;
 
-  bottomBoi = bottomObj.position;
+  bottomStartPos = bottomObj.position;
  }
 
  // Update is called once per frame
@@ -163,15 +163,15 @@ public class SpawnOnTap : MonoBehaviour
  {
   moving = true;
 
-  float startTime = 0.4f;
+  float moveTime = 0.4f;
   float elapsedTime = 0.0f;
 
   Vector3 startPos = this.transform.position;
   Vector3 endPos = lastPlaced.localPosition + new Vector3(0, 1.595f, 0.6760001f);
 
-  while (elapsedTime < startTime)
+  while (elapsedTime < moveTime)
   {
-   transform.position = Vector3.Lerp(startPos, endPos, (elapsedTime / startTime));
+   transform.position = Vector3.Lerp(startPos, endPos, (elapsedTime / moveTime));
    elapsedTime += Time.deltaTime;
    yield return null;
   }
