@@ -55,10 +55,10 @@ public class Score : MonoBehaviour
     {
         // Spreads banking over about 0.4 s, e.g. 8 coins gives 0.05 s each. With zero coins the
         // loop never runs.
-        var boi = 0.4f / tempCoins;
+        var delay = 0.4f / tempCoins;
         while (tempCoins > 0)
         {
-            yield return new WaitForSecondsRealtime(boi);
+            yield return new WaitForSecondsRealtime(delay);
             GetComponent<AudioSource>().Play();
             GameObject.Instantiate(collectCoiny, GetComponent<SpawnOnTap>().lastPlaced.position + new Vector3(0 - 0.003f, 0.35f, 0), Quaternion.identity);
             ChangeCoins(1);

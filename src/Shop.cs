@@ -31,7 +31,7 @@ public class Shop : MonoBehaviour
     /// <summary>
     /// Where the viewed item came from, so MoveObjToStop can return it.
     /// </summary>
-    Vector3 temptStartPos;
+    Vector3 itemStartPos;
 
     public GameObject[] objPrefabs;
     public GUISkin skin;
@@ -78,7 +78,7 @@ public class Shop : MonoBehaviour
     {
         moving = true;
         Vector3 startPos = objects[i].position;
-        temptStartPos = startPos;
+        itemStartPos = startPos;
         // Brings the item to 2 units in front of the camera over 0.3 s.
         Vector3 endPos = cam.position + cam.forward * 2f;
         float elapsedTime = 0;
@@ -168,7 +168,7 @@ public class Shop : MonoBehaviour
         shopInfoText.text = "";
         float elapsedTime = 0;
         Vector3 startPos = objects[i].position;
-        Vector3 endPos = temptStartPos;
+        Vector3 endPos = itemStartPos;
         float moveTime = 0.3f;
         while (elapsedTime < moveTime)
         {
