@@ -47,23 +47,23 @@ public class Shop : MonoBehaviour
         // map to fixed objPrefabs slots 1 to 5.
         if (PlayerPrefs.GetInt("Monacle") == 1)
         {
-            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[1].gameObject);
+            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[1]);
         }
         if (PlayerPrefs.GetInt("RedNose") == 1)
         {
-            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[2].gameObject);
+            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[2]);
         }
         if (PlayerPrefs.GetInt("TopHat") == 1)
         {
-            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[3].gameObject);
+            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[3]);
         }
         if (PlayerPrefs.GetInt("Glasses") == 1)
         {
-            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[4].gameObject);
+            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[4]);
         }
         if (PlayerPrefs.GetInt("Eyebrows") == 1)
         {
-            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[5].gameObject);
+            FindObjectOfType<SpawnOnTap>().Norm.Add(objPrefabs[5]);
         }
     }
 

@@ -250,7 +250,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         internal bool Live => this && active && !prefab && (transform.parent is null || transform.parent.gameObject.Live);
 
